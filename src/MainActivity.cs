@@ -1,0 +1,200 @@
+using System;
+
+using Android.Graphics;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Webkit;
+using Android.Widget;
+using Android.Gms.Ads;
+
+namespace jiofiadmin
+{
+	[Activity(Label = "Jiofi Admin", MainLauncher = true, Icon = "@drawable/icon", Theme = "@android:style/Theme.Black.NoTitleBar")]
+	public class MainActivity : Activity
+	{
+		WebView w1;
+		protected AdView mAdView;
+
+		/// <summary>
+		/// When set, closing the interstitial finishes the activity instead of loading another ad.
+		/// </summary>
+		public bool isFinishActivity;
+
+		protected InterstitialAd mInterstitialAd;
+
+		protected override void OnCreate(Bundle bundle)
+		{
+			base.OnCreate(bundle);
+
+			SetContentView(Resource.Layout.Main);
+
+			mAdView = FindViewById<AdView>(Resource.Id.adView);
+			AdRequest adRequest = new AdRequest.Builder().Build();
+
+			mAdView.LoadAd(adRequest);
+
+			// The interstitial is requested before the web view is set up; the first one to load
+			// is shown at once.
+			mInterstitialAd = new InterstitialAd(this);
+			mInterstitialAd.AdUnitId = GetString(Resource.String.inter_ad_unit_id);
+			mInterstitialAd.AdListener = new AdListener(this);
+			RequestNewInterstitial();
+
+			Window.AddFlags(WindowManagerFlags.Fullscreen);
+			Window.AddFlags(WindowManagerFlags.TranslucentNavigation);
+
+			w1 = FindViewById<WebView>(Resource.Id.webView1);
+			w1.SetWebViewClient(new HelloWebViewClient());
+			// Below API 21 the cookie sync manager must exist before cookies are used.
+			if ((int)Android.OS.Build.VERSION.SdkInt < 21)
+			{
+				CookieSyncManager.CreateInstance(this);
+			}
+			CookieManager.Instance.SetAcceptCookie(true);
+			// The flags are cast twice because this property takes StatusBarVisibility, not
+			// SystemUiFlags.
+			w1.SystemUiVisibility = (StatusBarVisibility)(int)(SystemUiFlags.HideNavigation | SystemUiFlags.ImmersiveSticky);
+			w1.SaveEnabled = true;
+			w1.Settings.JavaScriptEnabled = true;
+			w1.Settings.SavePassword = true;
+			w1.SetInitialScale(100);
+			w1.Settings.DisplayZoomControls = false;
+			w1.Settings.BuiltInZoomControls = true;
+			w1.Settings.SetSupportZoom(true);
+			w1.Settings.UseWideViewPort = true;
+			w1.Settings.LoadWithOverviewMode = true;
+			w1.Settings.SetPluginState(WebSettings.PluginState.On);
+			w1.Settings.JavaScriptCanOpenWindowsAutomatically = true;
+			w1.Settings.SetRenderPriority(WebSettings.RenderPriority.High);
+			w1.Settings.AllowFileAccess = true;
+			
+			// The placeholder's first finish triggers the router load in HelloWebViewClient.
+			w1.LoadData("<center><b><h1>Searching jioFi..</h1></b></center><div style='height:5000px'>&nbsp;</div>", "text/html", "utf-8");
+		}
+
+		public override void OnBackPressed()
+		{
+
+			// Going back in history shows a ready ad but still navigates; with no ad ready, a new
+			// one is requested.
+			if (w1.CanGoBack())
+			{
+				if(mInterstitialAd.IsLoaded)
+
+				{
+					mInterstitialAd.Show();
+				}else
+				RequestNewInterstitial();
+				w1.GoBack();
+			}
+			else
+			{
+				// On leaving, a ready ad is shown first and OnAdClosed finishes the activity;
+				// otherwise leave at once.
+				if (mInterstitialAd.IsLoaded)
+				{
+					isFinishActivity=true;
+					mInterstitialAd.Show();
+				}
+				else
+				{
+				
+				RequestNewInterstitial();
+				base.OnBackPressed();
+				}
+
+			}
+
+
+		}
+		protected override void OnSaveInstanceState(Android.OS.Bundle outState)
+		{
+			// Web view state goes into the same bundle before the base call.
+			w1.SaveState(outState);
+			base.OnSaveInstanceState(outState);
+		}
+		public void finishme(){
+			Finish();
+		}
+		public void RequestNewInterstitial()
+		{
+			AdRequest.Builder adRequest = new AdRequest.Builder();
+
+
+			mInterstitialAd.LoadAd(adRequest.Build());
+		}
+
+		public bool isFirstLoad=true;
+
+		class AdListener : Android.Gms.Ads.AdListener
+		{
+			MainActivity that;
+			public AdListener(MainActivity t)
+			{
+				that = t;
+			}
+			/// <summary>
+			/// After a normal close a fresh ad is loaded so the next back press can show one.
+			/// </summary>
+			public override void OnAdClosed()
+			{
+				if (that.isFinishActivity)
+				{
+					that.finishme();
+				}
+				else
+				{
+					that.RequestNewInterstitial();
+				}
+			}
+			public override void OnAdLoaded()
+			{
+				// Only the very first loaded ad shows automatically; later loads wait for a back
+				// press.
+				if (that.isFirstLoad)
+				{
+
+					that.isFirstLoad = false;
+					that.mInterstitialAd.Show();
+				}
+			}
+		}
+
+		private  string othrekeywords=
+@"Free Stock
+internet idea
+Stock Photo
+Online Rummy
+Stock Photos
+10 min email
+Tips For Successful
+submit site to alexa
+99 domain registration
+Insurance Plan
+Children Stories
+Kids Story
+Stories For Kids
+Daily Healthy Tips
+Healthy Eating Tips
+Children Stories
+Historical Museum
+google hindi search engine
+best phone launcher
+wifi password checker
+Bal Majduri
+Bal Shram In Hindi
+Love Marriage Tips
+History
+History Articles
+Historical
+Kids Stories In English
+Peepal Tree Information
+My Health Care In Hindi
+Health Insurance
+History Of Web
+Peepal Information In Hindi";
+	}
+}
