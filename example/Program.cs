@@ -11,7 +11,7 @@ var activity = new MainActivity();
 activity.PerformCreate(null);
 var web = activity.FindViewById<WebView>(Resource.Id.webView1);
 var banner = activity.FindViewById<AdView>(Resource.Id.adView);
-for (string line = ""; line != null && !activity.IsFinishing; line = Console.ReadLine())
+for (string line = ""; line != null; line = activity.IsFinishing ? null : Console.ReadLine())
 {
 	string[] words = line.Split(' ', 2);
 	if (words[0] == "open")
