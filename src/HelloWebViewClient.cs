@@ -16,8 +16,9 @@ namespace jiofiadmin
 		private bool isloaded =false;
 		public override void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error)
 		{
-			// Each error override swaps in the same notice; the 5000px spacer keeps the page
-			// taller than the screen.
+			// Each error override swaps in the same notice for the page itself, not for a failed image
+			// or script; the 5000px spacer keeps the page taller than the screen.
+			if(!request.IsForMainFrame) return;
 			view.StopLoading();
 			view.LoadData("<center><b><h1>This device is not connected to jioFi</h1></b></center><div style='height:5000px'>&nbsp;</div>", "text/html", "utf-8");
 		}
@@ -30,6 +31,7 @@ namespace jiofiadmin
 
 		public override void OnReceivedHttpError(WebView view, IWebResourceRequest request, WebResourceResponse errorResponse)
 		{
+			if(!request.IsForMainFrame) return;
 			view.StopLoading();
 			view.LoadData("<center><b><h1>This device is not connected to jioFi</h1></b></center><div style='height:5000px'>&nbsp;</div>", "text/html", "utf-8");
 		}

@@ -73,6 +73,20 @@ public class MainActivityTests : IDisposable
 		Assert.Equal(listening ? 1 : 0, answer404.Requests.Count);
 	}
 
+	[Theory]
+	[InlineData("<img src='icon.png'>")]
+	[InlineData("<script src='app.js'></script>")]
+	public void FailedImageOrScriptKeepsTheRouterPage(string resource)
+	{
+		router.Extra = resource;
+
+		var web = Web(Launch());
+
+		Assert.Contains(router.Requests, r => r != Index);
+		Assert.Equal(Index, web.Url);
+		Assert.Contains("page /index.htm", web.Content);
+	}
+
 	[Fact]
 	public void BackInHistoryWithAdReadyShowsItAndGoesBack()
 	{
@@ -146,11 +160,13 @@ public class MainActivityTests : IDisposable
 		Assert.Equal(Index, ((string[])state.Get("urls"))[(int)state.Get("current")]);
 	}
 
-	// The router on loopback, reached as the proxy: it answers each page with its path and the given status.
+	// The router on loopback, reached as the proxy: it answers each page with its path, Extra and the given
+	// status, each .png with 404, and drops the connection for each .js.
 	sealed class Router : IDisposable
 	{
 		readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 		public readonly List<string> Requests = new();
+		public string Extra = "";
 
 		public Router(int status)
 		{
@@ -172,8 +188,11 @@ public class MainActivityTests : IDisposable
 				}
 				lock (Requests)
 					Requests.Add(target);
-				byte[] body = Encoding.UTF8.GetBytes("<p>page " + new Uri(target).AbsolutePath + "</p>");
-				await stream.WriteAsync(Encoding.ASCII.GetBytes($"HTTP/1.1 {status} X\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n"));
+				string path = new Uri(target).AbsolutePath;
+				if (path.EndsWith(".js"))
+					continue;
+				byte[] body = Encoding.UTF8.GetBytes("<p>page " + path + "</p>" + Extra);
+				await stream.WriteAsync(Encoding.ASCII.GetBytes($"HTTP/1.1 {(path.EndsWith(".png") ? 404 : status)} X\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n"));
 				await stream.WriteAsync(body);
 			}
 		}

@@ -1,7 +1,9 @@
 // Stand-in for Android's web view: it fetches pages over HTTP with HttpClient (so http_proxy and
 // HttpClient.DefaultProxy apply), shows them on the main-thread queue, calls its client's callbacks
-// there and keeps the pages loaded from URLs for going back and for saving state.
+// there and keeps the pages loaded from URLs for going back and for saving state. A page's images and
+// scripts (src attributes) are fetched too, and their errors reported as not for the main frame.
 using System.Net;
+using System.Text.RegularExpressions;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
@@ -16,10 +18,12 @@ namespace Android.Webkit
 
 	public interface IWebResourceRequest
 	{
+		bool IsForMainFrame { get; }
 	}
 
 	class WebResourceRequest : IWebResourceRequest
 	{
+		public bool IsForMainFrame { get; init; }
 	}
 
 	public class WebResourceError
@@ -156,7 +160,23 @@ namespace Android.Webkit
 
 		void Fetch(string url, int g)
 		{
-			var request = new WebResourceRequest();
+			string page = Get(url, true);
+			if (page == null || g != generation)
+				return;
+			history.RemoveRange(current + 1, history.Count - current - 1);
+			history.Add((url, page));
+			current++;
+			foreach (Match src in Regex.Matches(page, "src=[\"']([^\"']+)"))
+				if (g == generation)
+					Get(new Uri(new Uri(url), src.Groups[1].Value).ToString(), false);
+			if (g == generation)
+				Show(url, page);
+		}
+
+		// Returns the body, or null when the connection fails.
+		string Get(string url, bool mainFrame)
+		{
+			var request = new WebResourceRequest { IsForMainFrame = mainFrame };
 			var cookies = CookieManager.Instance;
 			using var http = new HttpClient(new HttpClientHandler { CookieContainer = cookies.Cookies, UseCookies = cookies.AcceptCookie() });
 			HttpResponseMessage response;
@@ -167,17 +187,12 @@ namespace Android.Webkit
 			catch (Exception e) when (e is HttpRequestException or TaskCanceledException)
 			{
 				client?.OnReceivedError(this, request, new WebResourceError());
-				return;
+				return null;
 			}
 			string page = new StreamReader(response.Content.ReadAsStream()).ReadToEnd();
 			if ((int)response.StatusCode >= 400)
 				client?.OnReceivedHttpError(this, request, new WebResourceResponse());
-			if (g != generation)
-				return;
-			history.RemoveRange(current + 1, history.Count - current - 1);
-			history.Add((url, page));
-			current++;
-			Show(url, page);
+			return page;
 		}
 
 		void Show(string url, string page)
