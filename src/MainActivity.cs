@@ -48,14 +48,13 @@ namespace jiofiadmin
 			w1 = FindViewById<WebView>(Resource.Id.webView1);
 			w1.SetWebViewClient(new HelloWebViewClient());
 			// Below API 21 the cookie sync manager must exist before cookies are used.
-			if ((int)Android.OS.Build.VERSION.SdkInt < 21)
+			if (Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
 			{
 				CookieSyncManager.CreateInstance(this);
 			}
 			CookieManager.Instance.SetAcceptCookie(true);
-			// The flags are cast twice because this property takes StatusBarVisibility, not
-			// SystemUiFlags.
-			w1.SystemUiVisibility = (StatusBarVisibility)(int)(SystemUiFlags.HideNavigation | SystemUiFlags.ImmersiveSticky);
+			// The flags are cast because this property takes StatusBarVisibility, not SystemUiFlags.
+			w1.SystemUiVisibility = (StatusBarVisibility)(SystemUiFlags.HideNavigation | SystemUiFlags.ImmersiveSticky);
 			w1.SaveEnabled = true;
 			w1.Settings.JavaScriptEnabled = true;
 			w1.Settings.SavePassword = true;

@@ -32,6 +32,7 @@ namespace Android.OS
 {
 	public enum BuildVersionCodes
 	{
+		Lollipop = 21,
 		M = 23
 	}
 
