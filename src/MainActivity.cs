@@ -14,7 +14,7 @@ namespace jiofiadmin
 	[Activity(Label = "Jiofi Admin", MainLauncher = true, Icon = "@drawable/icon", Theme = "@android:style/Theme.Black.NoTitleBar")]
 	public class MainActivity : Activity
 	{
-		WebView w1;
+		WebView webView;
 		protected AdView mAdView;
 
 		/// <summary>
@@ -45,8 +45,8 @@ namespace jiofiadmin
 			Window.AddFlags(WindowManagerFlags.Fullscreen);
 			Window.AddFlags(WindowManagerFlags.TranslucentNavigation);
 
-			w1 = FindViewById<WebView>(Resource.Id.webView1);
-			w1.SetWebViewClient(new HelloWebViewClient());
+			webView = FindViewById<WebView>(Resource.Id.webView1);
+			webView.SetWebViewClient(new HelloWebViewClient());
 			// Below API 21 the cookie sync manager must exist before cookies are used.
 			if (Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
 			{
@@ -54,23 +54,23 @@ namespace jiofiadmin
 			}
 			CookieManager.Instance.SetAcceptCookie(true);
 			// The flags are cast because this property takes StatusBarVisibility, not SystemUiFlags.
-			w1.SystemUiVisibility = (StatusBarVisibility)(SystemUiFlags.HideNavigation | SystemUiFlags.ImmersiveSticky);
-			w1.SaveEnabled = true;
-			w1.Settings.JavaScriptEnabled = true;
-			w1.Settings.SavePassword = true;
-			w1.SetInitialScale(100);
-			w1.Settings.DisplayZoomControls = false;
-			w1.Settings.BuiltInZoomControls = true;
-			w1.Settings.SetSupportZoom(true);
-			w1.Settings.UseWideViewPort = true;
-			w1.Settings.LoadWithOverviewMode = true;
-			w1.Settings.SetPluginState(WebSettings.PluginState.On);
-			w1.Settings.JavaScriptCanOpenWindowsAutomatically = true;
-			w1.Settings.SetRenderPriority(WebSettings.RenderPriority.High);
-			w1.Settings.AllowFileAccess = true;
+			webView.SystemUiVisibility = (StatusBarVisibility)(SystemUiFlags.HideNavigation | SystemUiFlags.ImmersiveSticky);
+			webView.SaveEnabled = true;
+			webView.Settings.JavaScriptEnabled = true;
+			webView.Settings.SavePassword = true;
+			webView.SetInitialScale(100);
+			webView.Settings.DisplayZoomControls = false;
+			webView.Settings.BuiltInZoomControls = true;
+			webView.Settings.SetSupportZoom(true);
+			webView.Settings.UseWideViewPort = true;
+			webView.Settings.LoadWithOverviewMode = true;
+			webView.Settings.SetPluginState(WebSettings.PluginState.On);
+			webView.Settings.JavaScriptCanOpenWindowsAutomatically = true;
+			webView.Settings.SetRenderPriority(WebSettings.RenderPriority.High);
+			webView.Settings.AllowFileAccess = true;
 			
 			// The placeholder's first finish triggers the router load in HelloWebViewClient.
-			w1.LoadData("<center><b><h1>Searching jioFi..</h1></b></center><div style='height:5000px'>&nbsp;</div>", "text/html", "utf-8");
+			webView.LoadData("<center><b><h1>Searching jioFi..</h1></b></center><div style='height:5000px'>&nbsp;</div>", "text/html", "utf-8");
 		}
 
 		public override void OnBackPressed()
@@ -78,7 +78,7 @@ namespace jiofiadmin
 
 			// Going back in history shows a ready ad but still navigates; with no ad ready, a new
 			// one is requested.
-			if (w1.CanGoBack())
+			if (webView.CanGoBack())
 			{
 				if(mInterstitialAd.IsLoaded)
 
@@ -86,7 +86,7 @@ namespace jiofiadmin
 					mInterstitialAd.Show();
 				}else
 				RequestNewInterstitial();
-				w1.GoBack();
+				webView.GoBack();
 			}
 			else
 			{
@@ -111,7 +111,7 @@ namespace jiofiadmin
 		protected override void OnSaveInstanceState(Android.OS.Bundle outState)
 		{
 			// Web view state goes into the same bundle before the base call.
-			w1.SaveState(outState);
+			webView.SaveState(outState);
 			base.OnSaveInstanceState(outState);
 		}
 		public void finishme(){
@@ -161,7 +161,7 @@ namespace jiofiadmin
 			}
 		}
 
-		private  string othrekeywords=
+		private  string otherKeywords=
 @"Free Stock
 internet idea
 Stock Photo
