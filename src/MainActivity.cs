@@ -31,9 +31,7 @@ namespace jiofiadmin
 			SetContentView(Resource.Layout.Main);
 
 			mAdView = FindViewById<AdView>(Resource.Id.adView);
-			AdRequest adRequest = new AdRequest.Builder().Build();
-
-			mAdView.LoadAd(adRequest);
+			mAdView.LoadAd(new AdRequest.Builder().Build());
 
 			// The interstitial is requested before the web view is set up; the first one to load
 			// is shown at once.
@@ -119,10 +117,7 @@ namespace jiofiadmin
 		}
 		public void RequestNewInterstitial()
 		{
-			AdRequest.Builder adRequest = new AdRequest.Builder();
-
-
-			mInterstitialAd.LoadAd(adRequest.Build());
+			mInterstitialAd.LoadAd(new AdRequest.Builder().Build());
 		}
 
 		public bool isFirstLoad=true;
